@@ -133,6 +133,7 @@ public class DialogueController : MonoBehaviour
         // exactly "/next/".
         if (localizedText == "/next/")
         {
+            PlayerPrefs.SetInt("Scene", nextScene);
             SceneManager.LoadScene(nextScene);
             return;
         }
