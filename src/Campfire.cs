@@ -110,10 +110,11 @@ public class Campfire : MonoBehaviour
 
     void OnTriggerStay(Collider other)
     {
-        if (other.CompareTag("Player") && isBurning)
+        // Only a burning fire warms, so a fire that goes out stops warming the player inside.
+        if (other.CompareTag("Player"))
         {
             FirstPersonMovement player = other.GetComponent<FirstPersonMovement>();
-            if (player != null) player.SetNearFire(true);
+            if (player != null) player.SetNearFire(isBurning);
         }
     }
 

@@ -26,6 +26,16 @@ public class CampfireTests : LevelTest
     }
 
     [Fact]
+    public void AFireThatGoesOutStopsWarmingThePlayerInItsZone()
+    {
+        player.transform.position = new Vector3(0, 1, 6);
+        Host.Step(60);
+        float freeze = player.currentFreeze;
+        Host.Step(50);
+        Assert.Equal(freeze + 10, player.currentFreeze, 2);
+    }
+
+    [Fact]
     public void LightFlickersInRangeAndDimsAsTheFireBurnsDown()
     {
         var light = Named("Fire light").GetComponent<Light>();
