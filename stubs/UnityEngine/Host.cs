@@ -62,7 +62,7 @@ namespace UnityEngine
         private static IEnumerable<MonoBehaviour> Scripts() =>
             Live<MonoBehaviour>().ToList().Where(s => s && s.enabled && s.gameObject.activeInHierarchy);
 
-        private static IEnumerable<T> Live<T>() where T : Component =>
+        internal static IEnumerable<T> Live<T>() where T : Object =>
             objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().Where(c => c);
 
         // A sphere trigger overlaps an enabled collider of another object whose position lies
@@ -87,10 +87,9 @@ namespace UnityEngine
 
         private static void Contact((Collider a, Collider b) pair, string message)
         {
-            foreach (var s in pair.a.gameObject.components.OfType<MonoBehaviour>().ToList())
-                if (s && s.gameObject.activeInHierarchy) s.Send(message, pair.b);
-            foreach (var s in pair.b.gameObject.components.OfType<MonoBehaviour>().ToList())
-                if (s && s.gameObject.activeInHierarchy) s.Send(message, pair.a);
+            foreach (var (self, other) in new[] { (pair.a, pair.b), (pair.b, pair.a) })
+                foreach (var s in self.gameObject.components.OfType<MonoBehaviour>().ToList())
+                    if (s && s.gameObject.activeInHierarchy) s.Send(message, other);
         }
 
         internal static void RequestScene(string scene)

@@ -27,11 +27,7 @@ namespace UnityEngine
             }
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return Host.objects.Where(g => g && g.activeInHierarchy)
-                .SelectMany(g => g.components).OfType<T>().FirstOrDefault(c => c);
-        }
+        public static T FindObjectOfType<T>() where T : Object => Host.Live<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
