@@ -609,6 +609,8 @@ public class FirstPersonMovement : MonoBehaviour
         Vector3 escapePosition = FindNearestIcePosition(iceHolePosition);
 
         transform.position = escapePosition;
+        // Clears the speed gained while sinking, so the player is not carried down again.
+        rigidbody.velocity = Vector3.zero;
 
         if (colliderToLower)
             colliderToLower.enabled = true;

@@ -23,14 +23,15 @@ public class UImenu : MonoBehaviour
     {
         UnlockMouse();
         
-        // Only UIRU is set here; UIEN is left in whatever state the scene saved it, so any value
-        // other than "RU" shows English only if UIEN starts active.
+        // Shows the UI set of the stored language, whatever state the scene saved them in.
         if(GameManager.LANGUAGE == "RU")
         {
             UIRU.SetActive(true);
+            UIEN.SetActive(false);
         }else
         {
             UIRU.SetActive(false);
+            UIEN.SetActive(true);
         }
 
 

@@ -36,6 +36,11 @@ public class MenuTests : LevelTest
         Assert.Equal("EN", GameManager.LANGUAGE);
         Assert.False(Named("Buttons RU").activeSelf);
         Assert.True(Named("Buttons EN").activeSelf);
+        Host.Load("Menu");
+        Host.Step();
+        Assert.False(Named("Buttons RU").activeSelf);
+        Assert.True(Named("Buttons EN").activeSelf);
+        menu = Find<UImenu>();
         menu.SetRU();
         Assert.Equal("RU", GameManager.LANGUAGE);
         Assert.True(Named("Buttons RU").activeSelf);

@@ -157,10 +157,13 @@ public class PlayerTests : LevelTest
         Hold(40, KeyCode.W);
         Assert.Equal(new Vector3(0, -1, 0), player.transform.position);
         Assert.Equal(freeze + 50, player.currentFreeze);
+        // The speed that gravity builds while sinking.
+        player.GetComponent<Rigidbody>().velocity = Vector3.down * 5;
         player.EscapeFromFall(new Vector3(3, 0, 3));
         Assert.Equal(new Vector3(4, 1, -2), player.transform.position);
         Hold(10, KeyCode.W);
         Assert.True(player.transform.position.z > -1.5f);
+        Assert.Equal(1f, player.transform.position.y);
     }
 
     [Fact]
