@@ -143,7 +143,7 @@ public class DialogueController : MonoBehaviour
         Debug.Log($"Showing line {currentLineIndex}: {localizedName} - {localizedText}");
     }
 
-    System.Collections.IEnumerator TypeText(string text, string soundKey)
+    IEnumerator TypeText(string text, string soundKey)
     {
         isTyping = true;
         dialogueText.text = "";
