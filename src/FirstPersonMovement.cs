@@ -441,7 +441,7 @@ public class FirstPersonMovement : MonoBehaviour
         IsRunning = canDoRun && Input.GetKey(runningKey);
 
         // Базовый выбор скорости: бег или обычный шаг
-        float targetSpeed = this.IsRunning ? runSpeed : speed;
+        float targetSpeed = IsRunning ? runSpeed : speed;
 
         // Ползание переопределяет скорость (медленно)
         if (isCrawling)
